@@ -193,6 +193,7 @@ public class damage : MonoBehaviour {
     public void setAnimBool(string toSet, GameObject g) {
         animOfEnemy = g.transform.root.GetComponent<Animator>();
         animOfEnemy.SetBool(toSet, true);
+        previousAnimName = toSet;
         StartCoroutine("boolToDisable", toSet);
 
         // Caps live blood effects at five; destroyed ones drop out of the list below.
