@@ -183,10 +183,9 @@ public class damage : MonoBehaviour {
     }
 
     IEnumerator boolToDisable(string x) {
+        Animator animToReset = animOfEnemy;
         yield return new WaitForSeconds(0.5f);
-        // Resets the flag on whichever animator was hit last, which may differ from the one that
-        // set it.
-        animOfEnemy.SetBool(x, false);
+        animToReset.SetBool(x, false);
         yield break;
     }
 

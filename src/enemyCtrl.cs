@@ -125,9 +125,7 @@ public class enemyCtrl : MonoBehaviour {
     {
         if (coll.tag == "Player") {
             isCatchingRunning = false;
-            // Flips instead of clearing, so the shooting state depends on how many exits came
-            // before.
-            isShooting = !isShooting;
+            isShooting = false;
             lastPosOfTarget = coll.transform.position;
             anim.SetBool("run", false);
             StopCoroutine("catchPlayer");
