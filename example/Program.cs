@@ -63,7 +63,7 @@ public class Program {
         level.Shoot(a.mcoll[0].gameObject);
         Print($"headshot: label {level.Label()}, dead {a.die}, time scale {Time.timeScale}");
         Engine.Run(2);
-        Print($"  2 s later: time scale {Time.timeScale}");
+        Print($"  2 s later: time scale {Time.timeScale}, fixed step {Time.fixedDeltaTime}");
         Engine.Run(12);
         Print($"guard death: dissolved to {a.dissolveMat.GetFloat("_SliceAmount"):F2}, destroyed {a == null}, objects in play {level.player.allObjs.Count}");
 

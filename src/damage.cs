@@ -149,7 +149,7 @@ public class damage : MonoBehaviour {
         if (slowMotionStarted == false) {
             slowMotionStarted = true;
             Time.timeScale = 0.2f;
-            Time.fixedDeltaTime = 0.2f;
+            Time.fixedDeltaTime = 0.02f;
             yield return new WaitForSeconds(0.15f);
 
             while (Time.timeScale < 1) {
@@ -160,7 +160,7 @@ public class damage : MonoBehaviour {
             }
 
             Time.timeScale = 1;
-            Time.fixedDeltaTime = 0.2f;
+            Time.fixedDeltaTime = 0.02f;
 
             slowMotionStarted = false;
         }

@@ -117,6 +117,7 @@ public class GameTests {
         Assert.DoesNotContain(a.minimapIdenticator.transform, level.player.allItems);
         Engine.Run(2);
         Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0.02f, Time.fixedDeltaTime);
         Engine.Run(12);
         Assert.True(a.dissolveMat.GetFloat("_SliceAmount") >= 0.9f);
         Assert.True(a == null);
