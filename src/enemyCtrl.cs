@@ -80,7 +80,7 @@ public class enemyCtrl : MonoBehaviour {
     /// direction, and starts itself again.
     /// </summary>
     IEnumerator lookAround() {
-        yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
+        yield return new WaitForSeconds(Random.Range(1f, 2f));
 
         float dir = 0;
         if (Random.Range(0, 2) == 0)
@@ -181,7 +181,7 @@ public class enemyCtrl : MonoBehaviour {
             ps.Emit(1);
             ps2.Emit(1);
             // Fires one shot every 0.5 to 2 seconds while the chase runs.
-            yield return new WaitForSeconds(UnityEngine.Random.Range(.5f, 2));
+            yield return new WaitForSeconds(Random.Range(.5f, 2));
         }
         yield break;
     }
@@ -202,7 +202,7 @@ public class enemyCtrl : MonoBehaviour {
         yield return new WaitUntil(() => nma.remainingDistance == 0);
         anim.SetBool(animToSet, false);
         StartCoroutine(lookAround());
-        yield return new WaitForSeconds(UnityEngine.Random.Range(5f, 10f));
+        yield return new WaitForSeconds(Random.Range(5f, 10f));
         StopCoroutine(lookAround());
         nma.CalculatePath(currentPos, nmp);
         yield return new WaitUntil(() => nmp.status == NavMeshPathStatus.PathComplete);
@@ -287,7 +287,7 @@ public class enemyCtrl : MonoBehaviour {
                 yield return new WaitUntil(() => nma.remainingDistance <= nma.stoppingDistance);
                 pytajnikAnim.Play("hide");
                 anim.SetBool("run", false);
-                yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 5f));
+                yield return new WaitForSeconds(Random.Range(1f, 5f));
                 pytajnik.SetActive(false);
                 anim.SetBool("run", true);
                 nma.stoppingDistance = 0;
