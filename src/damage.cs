@@ -201,7 +201,7 @@ public class damage : MonoBehaviour {
             if (collisionEvents.Length < safeLength)
                 collisionEvents = new ParticleCollisionEvent[safeLength];
 
-            int numCollisionEvents = GetComponent<ParticleSystem>().GetCollisionEvents(g, collisionEvents);
+            GetComponent<ParticleSystem>().GetCollisionEvents(g, collisionEvents);
             // Uses only the first collision point; the count returned is not checked.
             Vector3 intersection = collisionEvents[0].intersection;
             GameObject blood = Instantiate(prefabOfBlood, intersection, Quaternion.identity);
